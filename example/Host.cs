@@ -18,7 +18,7 @@ while ((line = Console.ReadLine()) != null)
     var isotopes = Enumerable.Range(0, (v.Length - 3) / 2).Select(i => new { StartMZ = v[3 + 2 * i], EndMZ = v[4 + 2 * i] });
     peaks.Add(new Dictionary<string, object>
     {
-        ["peak"] = new { RepresentativeShape = new { Outline = new { IsotopeCluster = new { Isotopes = isotopes.ToList() } } } },
+        ["peak"] = new { RepresentativeShape = new { Outline = new { IsotopeCluster = new { Isotopes = isotopes } } } },
         ["retentionTimeMean"] = TimeSpan.FromSeconds(v[0]),
         ["retentionTimeMinimum"] = TimeSpan.FromSeconds(v[1]),
         ["retentionTimeMaximum"] = TimeSpan.FromSeconds(v[2]),
