@@ -13,7 +13,7 @@ namespace MsmsImportExport
 
         public static T GetProperty<T>(this object item, string name)
         {
-            return (T)item.GetType().GetProperty(name).GetValue(item, null);
+            return (T)item.GetType().GetProperty(name).GetValue(item);
         }
 
         public static TimeSpan ChooseMinimumRetentionTime(this IDictionary<string, object> peak)
