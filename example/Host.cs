@@ -14,14 +14,14 @@ var peaks = new List<IDictionary<string, object>>();
 string? line;
 while ((line = Console.ReadLine()) != null)
 {
-    var v = line.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-    var isotopes = Enumerable.Range(0, (v.Length - 3) / 2).Select(i => new { StartMZ = v[3 + 2 * i], EndMZ = v[4 + 2 * i] });
+    var values = line.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+    var isotopes = Enumerable.Range(0, (values.Length - 3) / 2).Select(i => new { StartMZ = values[3 + 2 * i], EndMZ = values[4 + 2 * i] });
     peaks.Add(new Dictionary<string, object>
     {
         ["peak"] = new { RepresentativeShape = new { Outline = new { IsotopeCluster = new { Isotopes = isotopes } } } },
-        ["retentionTimeMean"] = TimeSpan.FromSeconds(v[0]),
-        ["retentionTimeMinimum"] = TimeSpan.FromSeconds(v[1]),
-        ["retentionTimeMaximum"] = TimeSpan.FromSeconds(v[2]),
+        ["retentionTimeMean"] = TimeSpan.FromSeconds(values[0]),
+        ["retentionTimeMinimum"] = TimeSpan.FromSeconds(values[1]),
+        ["retentionTimeMaximum"] = TimeSpan.FromSeconds(values[2]),
     });
 }
 using var output = Console.OpenStandardOutput();
